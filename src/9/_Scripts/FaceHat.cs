@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class FaceHat : MonoBehaviour {
+
+    public Sprite[] sprites;
+
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class OptionsButt : UIButton
+{
+    public UIButton[] others;
+    // Use this for initialization
+    public override void Start()
+    {
+        base.Start();
+    }
+
+    // Update is called once per frame
+    public override void Update()
+    {
+        base.Update();
+    }
+
+    public override void OnCall()
+    {
+        base.OnCall();
+        transform.GetChild(1).gameObject.SetActive(!transform.GetChild(1).gameObject.activeSelf);
+
+        cancelOthers();
+    }
+    
+    void cancelOthers()
+    {
+        foreach (UIButton other in others)
+        {
+            other.SendMessage("cancel");
+        }
+    }
+    
+    void cancel()
+    {
+        transform.GetChild(1).gameObject.SetActive(false);
+    }
+}
