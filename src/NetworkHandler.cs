@@ -13,6 +13,9 @@ public class NetworkHandler : MonoBehaviour {
 
 	public string localPlayerNum = "0";
 
+	public string[] serverRegions;
+	public string[] serverAddresses;
+
 	private static WebSocket socket;
 	private List<TestSocket> testSockets = new List<TestSocket>();
 	private bool testSocketsDone = false;
@@ -72,6 +75,12 @@ public class NetworkHandler : MonoBehaviour {
 			instance = this;
 		} else {
 			Destroy(gameObject);
+		}
+	}
+
+	void Start() {
+		for (int i = 0; i < serverAddresses.Length; i++) {
+			testSockets.Add(new TestSocket(serverRegions[i], serverAddresses[i]));
 		}
 	}
 

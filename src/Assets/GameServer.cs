@@ -196,15 +196,13 @@ public class GameServer : MonoBehaviour {
 			} else {
 				amount = Random.Range (6, 13);
 			}
-		}
-		if (player == 2) {
+		} else {
 			if (perks.dmgPerk (1)) {
 				amount = Random.Range (10, 13);
 			} else {
 				amount = Random.Range (6, 13);
 			}
 		}
-		amount = Random.Range (6, 13);
 		if (player == 1 && blocking1 == false || player == 1 && p1Stats.stamina < 3) {
 			takeDamage1 (amount);
 			camShake.punchShake (player1);

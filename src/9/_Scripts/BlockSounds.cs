@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class BlockSounds : MonoBehaviour {
+
+    public AudioClip[] clips;
+
+}
