@@ -142,16 +142,16 @@ public static class Scenes
 
     static CharSettings Looks()
     {
-        Items(Tagged("ItemCont", "ItemCont"));
         var cs = Tagged("CharSettings", "CharSelect", typeof(CharSettings)).GetComponent<CharSettings>();
+        cs.itemCont = Items(Tagged("ItemCont", "ItemCont"));
         cs.colorList = colours;
         return cs;
     }
 
-    static HatAnimation Hat(string name, float x, Transform parent)
+    static HatAnimation Hat(string name, float x, Transform parent, ItemCont ic)
     {
         var h = Obj(name, x, 1, parent, typeof(SpriteRenderer), typeof(HatAnimation)).GetComponent<HatAnimation>();
-        h.sprites = Art<Sprite>("hat0_", 2);
+        h.sprites = ic.faces[0].sprites;
         return h;
     }
 
@@ -190,7 +190,7 @@ public static class Scenes
         {
             float x = p == 1 ? -3 : 3;
             var preview = Obj("Preview" + p, x, 0, null, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            HatAnimation hat = Hat("Hat" + p + "Preview", x, null);
+            HatAnimation hat = Hat("Hat" + p + "Preview", x, null, cs.itemCont);
             if (p == 1) { cs.p1 = preview; cs.hat1 = hat; } else { cs.p2 = preview; cs.hat2 = hat; }
             for (int i = 0; i < 8; i++)
             {
@@ -222,12 +222,12 @@ public static class Scenes
         return a;
     }
 
-    static AnimatorHandler Fighter(int n)
+    static AnimatorHandler Fighter(int n, ItemCont ic)
     {
         GameObject f = Obj("Player" + n, n == 1 ? -2 : 2, 0, null, typeof(SpriteRenderer), typeof(Animator), typeof(PlayerPrefabs), typeof(AnimatorHandler));
         f.transform.localScale = new Vector3(n == 1 ? 1 : -1, 1, 1);
         Obj("Shadow" + n, 0, -1, f.transform, typeof(SpriteRenderer));
-        Hat("Hat" + n, f.transform.position.x, f.transform);
+        Hat("Hat" + n, f.transform.position.x, f.transform, ic);
         var prefabs = f.GetComponent<PlayerPrefabs>();
         prefabs.blood = Inactive(Obj("Blood", 0, 0, null, typeof(SpriteRenderer)));
         prefabs.block = Inactive(Obj("BlockSpark", 0, 0, null, typeof(SpriteRenderer)));
@@ -255,11 +255,13 @@ public static class Scenes
             stats[i].playerNumber = i + 1;
             stats[i].health = stats[i].stamina = 100;
         }
-        Items(controller);
+        gs.p1Stats = gc.p1Stats = stats[0];
+        gs.p2Stats = gc.p2Stats = stats[1];
+        ItemCont ic = Items(controller);
         gs.perks = perks;
         gs.soundPack2 = 1;
-        gs.player1 = gc.player1 = Fighter(1).transform;
-        gs.player2 = gc.player2 = Fighter(2).transform;
+        gs.player1 = gc.player1 = Fighter(1, ic).transform;
+        gs.player2 = gc.player2 = Fighter(2, ic).transform;
 
         var shaker = Tagged("CameraShaker", "CameraShaker", typeof(CameraShake)).GetComponent<CameraShake>();
         GameObject cam = Tagged("Main Camera", "MainCamera", typeof(Camera), typeof(CameraVerticalBlur), typeof(CameraChromaticAberration));
