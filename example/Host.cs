@@ -23,6 +23,7 @@ public static class Host
         Engine.buildScene = Scenes.Build;
         Application.LoadLevel(0);
         Frame();
+        Frame();
     }
 
     public static void Frame()

@@ -22,7 +22,7 @@ public static class Scenes
         else if (scene == "select1")
             Select();
         else
-            Main();
+            Fight();
     }
 
     static GameObject Obj(string name, float x, float y, Transform parent, params Type[] types)
@@ -239,7 +239,7 @@ public static class Scenes
         return ah;
     }
 
-    static void Main()
+    static void Fight()
     {
         Audio(Tagged("AudioHandler", "AudioHandler"), "fightMusic");
         Looks();

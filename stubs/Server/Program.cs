@@ -23,7 +23,7 @@ namespace Server
         {
             var match = new Match();
             var server = new WebSocketServer(System.Net.IPAddress.Loopback, port);
-            server.AddWebSocketService("/", () => new Player(match));
+            server.AddWebSocketService<Player>("/", p => p.match = match);
             server.Start();
             return server;
         }
@@ -42,10 +42,8 @@ namespace Server
 
     public class Player : WebSocketBehavior
     {
-        Match match;
+        public Match match;
         int number;
-
-        public Player(Match match) { this.match = match; }
 
         void Broadcast(string message)
         {
