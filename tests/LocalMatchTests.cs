@@ -125,6 +125,7 @@ public class LocalMatchTests : GameTest
     public void ZeroHealthEndsTheRound_TrophiesCount_BestOfThree()
     {
         LocalRound();
+        NoSkills();
         Server.p2Stats.health = 5;
         Do("press y");
         Assert.True(Server.gameOver);

@@ -1,11 +1,16 @@
 // Stand-in for the game's online server (not its code): a referee with simple rules of its own that
 // answers what NetworkHandler and TestSocket send, on localhost only.
+// It runs on .NET's own HttpListener: WebSocketSharp-netstandard's server throws on this runtime
+// (Action.BeginInvoke is not supported) when a client speaks as soon as it is open, as NetworkHandler does.
 // Usage: dotnet run --project stubs/Server [port]   (port 8080 by default)
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using WebSocketSharp;
-using WebSocketSharp.Server;
+using System.Net;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace Server
 {
@@ -13,19 +18,23 @@ namespace Server
     {
         public static void Main(string[] args)
         {
-            WebSocketServer server = Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
-            Console.WriteLine("Game server stand-in listening on ws://localhost:" + server.Port + "/ (Enter stops it)");
+            HttpListener server = Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
+            Console.WriteLine("Game server stand-in listening on ws://localhost:" + (args.Length > 0 ? args[0] : "8080") + "/ (Enter stops it)");
             Console.ReadLine();
             server.Stop();
         }
 
-        public static WebSocketServer Start(int port)
+        public static HttpListener Start(int port)
         {
             var match = new Match();
-            var server = new WebSocketServer(System.Net.IPAddress.Loopback, port);
-            server.AddWebSocketService<Player>("/", p => p.match = match);
-            server.Start();
-            return server;
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://localhost:" + port + "/");
+            listener.Start();
+            Task.Run(async () => {
+                while (listener.IsListening)
+                    _ = new Player { match = match }.Serve(await listener.GetContextAsync());
+            });
+            return listener;
         }
     }
 
@@ -40,10 +49,42 @@ namespace Server
         public Random random = new Random();
     }
 
-    public class Player : WebSocketBehavior
+    public class Player
     {
         public Match match;
         int number;
+        WebSocket socket;
+
+        public async Task Serve(HttpListenerContext context)
+        {
+            socket = (await context.AcceptWebSocketAsync(null)).WebSocket;
+            var buffer = new byte[1024];
+            try
+            {
+                WebSocketReceiveResult r;
+                while ((r = await socket.ReceiveAsync(buffer, CancellationToken.None)).MessageType != WebSocketMessageType.Close)
+                    OnMessage(Encoding.UTF8.GetString(buffer, 0, r.Count));
+                await socket.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+            }
+            catch (WebSocketException)
+            {
+            }
+            OnClose();
+        }
+
+        void Send(string message)
+        {
+            lock (this)
+            {
+                try
+                {
+                    socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
 
         void Broadcast(string message)
         {
@@ -51,16 +92,19 @@ namespace Server
                 p.Send(message);
         }
 
-        protected override void OnMessage(MessageEventArgs e)
+        void OnMessage(string data)
         {
             lock (match)
             {
-                switch (e.Data)
+                switch (data)
                 {
                     case "Ping":
                         Send("Pong");
                         break;
                     case "Play":
+                        // NetworkHandler sends "Play" from its open handler, where its WebSocket
+                        // library cannot take a message yet: the answer waits a moment.
+                        Thread.Sleep(50);
                         match.players.Add(this);
                         number = match.players.Count;
                         Send("MyNumber," + number);
@@ -114,7 +158,7 @@ namespace Server
             }
         }
 
-        protected override void OnClose(CloseEventArgs e)
+        void OnClose()
         {
             lock (match)
             {
