@@ -15,7 +15,7 @@ while ((line = Console.ReadLine()) != null)
         if (!Host.Execute(line))
             break;
     }
-    catch (Exception e) when (e is ArgumentException || e is FormatException || e is IndexOutOfRangeException)
+    catch (Exception e)
     {
         Console.WriteLine(e.Message);
     }

@@ -110,7 +110,7 @@ public static class Scenes
         var briravia = Button<BriraviaButton>("Briravia", 0, -1);
         Obj("BriraviaLabel", 0, -1, briravia.transform, typeof(TextMesh));
         Inactive(Obj("BriraviaText", 3, -2, briravia.transform, typeof(TextMesh)));
-        Inactive(Button<URLButt>("URL", 3, -1, briravia.transform).gameObject).GetComponent<URLButt>().url = "https://briravia.com";
+        Inactive(Button<URLButt>("URL", 3, -1, briravia.transform).gameObject).GetComponent<URLButt>().url = "https://example.com/briravia";
 
         Button<ExitButton>("Exit", 0, -3);
         play.others = new UIButton[] { options, briravia };

@@ -91,7 +91,7 @@ public class LocalMatchTests : GameTest
     }
 
     [Fact]
-    public void HitsInARowMakeCombosThenPerfect_TenBlocksMakePerfectDef()
+    public void HitsInARowMakeCombosThenPerfect_FiveBlocksEachAreConsistent_TenArePerfectDef()
     {
         LocalRound();
         NoSkills();
@@ -106,8 +106,16 @@ public class LocalMatchTests : GameTest
         Assert.Equal("", Combo(1));
 
         Perks.player1Perks.Add(1);
+        Perks.player2Perks.Add(1);
         Input.Set(KeyCode.X, true);
-        Punches("n", 10);
+        Punches("n", 5);
+        Input.Set(KeyCode.X, false);
+        Input.Set(KeyCode.M, true);
+        Punches("y", 5);
+        Input.Set(KeyCode.M, false);
+        Assert.Contains("[sound] consistent", output.ToString());
+        Input.Set(KeyCode.X, true);
+        Punches("n", 5);
         Assert.Equal("perfect def", Text(1));
     }
 

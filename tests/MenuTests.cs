@@ -38,7 +38,7 @@ public class MenuTests : GameTest
     public void UrlButtonOpensItsAddressAndExitQuits()
     {
         Do("click Briravia", "click URL");
-        Assert.Contains("[open] https://briravia.com", output.ToString());
+        Assert.Contains("[open] https://example.com/briravia", output.ToString());
         Assert.True(Host.Execute("wait 0.1"));
         Assert.False(Host.Execute("click Exit"));
         Assert.True(Engine.quit);
