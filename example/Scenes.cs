@@ -72,9 +72,11 @@ public static class Scenes
         go.AddComponent<AudioHandler>().music = Art<AudioClip>(music);
     }
 
-    static void MainCamera()
+    static GameObject MainCamera(params Type[] scripts)
     {
-        Tagged("Main Camera", "MainCamera", typeof(Camera)).transform.position = new Vector3(0, 0, -10);
+        GameObject cam = Tagged("Main Camera", "MainCamera", scripts.Prepend(typeof(Camera)).ToArray());
+        cam.transform.position = new Vector3(0, 0, -10);
+        return cam;
     }
 
     static T Slider<T>(string name, float y, Transform panel) where T : UISlider
@@ -91,8 +93,7 @@ public static class Scenes
         nh.serverRegions = new[] { "local" };
         nh.serverAddresses = new[] { serverAddress };
 
-        GameObject cam = Tagged("Main Camera", "MainCamera", typeof(Camera), typeof(MenuCameraShake));
-        cam.transform.position = new Vector3(0, 0, -10);
+        GameObject cam = MainCamera(typeof(MenuCameraShake));
         cam.GetComponent<MenuCameraShake>().sounds = Art<AudioClip>("click", 3);
         Audio(cam, "menuMusic");
 
@@ -264,7 +265,7 @@ public static class Scenes
         gs.player2 = gc.player2 = Fighter(2, ic).transform;
 
         var shaker = Tagged("CameraShaker", "CameraShaker", typeof(CameraShake)).GetComponent<CameraShake>();
-        GameObject cam = Tagged("Main Camera", "MainCamera", typeof(Camera), typeof(CameraVerticalBlur), typeof(CameraChromaticAberration));
+        GameObject cam = MainCamera(typeof(CameraVerticalBlur), typeof(CameraChromaticAberration));
         cam.transform.parent = shaker.transform;
         cam.GetComponent<CameraVerticalBlur>().blurMaterial = Art<Material>("verticalBlur");
         cam.GetComponent<CameraChromaticAberration>().chromaticAberrationMaterial = Art<Material>("chromaticAberration");

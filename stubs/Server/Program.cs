@@ -18,8 +18,9 @@ namespace Server
     {
         public static void Main(string[] args)
         {
-            HttpListener server = Start(args.Length > 0 ? int.Parse(args[0]) : 8080);
-            Console.WriteLine("Game server stand-in listening on ws://localhost:" + (args.Length > 0 ? args[0] : "8080") + "/ (Enter stops it)");
+            int port = args.Length > 0 ? int.Parse(args[0]) : 8080;
+            HttpListener server = Start(port);
+            Console.WriteLine("Game server stand-in listening on ws://localhost:" + port + "/ (Enter stops it)");
             Console.ReadLine();
             server.Stop();
         }
