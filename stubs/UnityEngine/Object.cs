@@ -12,7 +12,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            GameObject go = original as GameObject ?? ((Component)original).gameObject;
+            GameObject go = Owner(original);
             var map = new Dictionary<Object, Object>();
             GameObject clone = go.CloneInto(map, null);
             clone.name = go.name + "(Clone)";
@@ -33,17 +33,20 @@ namespace UnityEngine
                         yield return f;
         }
 
+        // The object itself, or the one a component is on.
+        static GameObject Owner(Object o) { return o as GameObject ?? ((Component)o).gameObject; }
+
         internal Object Copy() { return (Object)MemberwiseClone(); }
 
         public static void Destroy(Object o)
         {
-            GameObject go = o as GameObject ?? ((Component)o).gameObject;
+            GameObject go = Owner(o);
             Engine.toDestroy.Add(go);
         }
 
         public static void DontDestroyOnLoad(Object o)
         {
-            GameObject go = o as GameObject ?? ((Component)o).gameObject;
+            GameObject go = Owner(o);
             go.kept = true;
         }
 
