@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using WebSocketSharp;
 using Xunit;
@@ -15,7 +16,13 @@ public class OnlineTests : GameTest
     readonly WebSocket other = new WebSocket(address);
     readonly List<string> heard = new List<string>();
 
-    static OnlineTests() { Scenes.serverAddress = address; }
+    // Unlike in play, the server, both players' sockets and this test (which sleeps between frames on a
+    // pool thread) share one process: enough pool threads keep their messages on time.
+    static OnlineTests()
+    {
+        Scenes.serverAddress = address;
+        ThreadPool.SetMinThreads(8, 8);
+    }
 
     static int FreePort()
     {

@@ -55,6 +55,7 @@ namespace Server
         public Match match;
         int number;
         WebSocket socket;
+        Task sending = Task.CompletedTask;
 
         public async Task Serve(HttpListenerContext context)
         {
@@ -75,16 +76,14 @@ namespace Server
 
         void Send(string message)
         {
+            Then(() => socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, CancellationToken.None));
+        }
+
+        // Queues a step of this player's output: steps run one after another, and no thread waits for them.
+        void Then(Func<Task> step)
+        {
             lock (this)
-            {
-                try
-                {
-                    socket.SendAsync(Encoding.UTF8.GetBytes(message), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-                }
-                catch (Exception)
-                {
-                }
-            }
+                sending = sending.ContinueWith(_ => step()).Unwrap();
         }
 
         void Broadcast(string message)
@@ -105,7 +104,7 @@ namespace Server
                     case "Play":
                         // NetworkHandler sends "Play" from its open handler, where its WebSocket
                         // library cannot take a message yet: the answer waits a moment.
-                        Thread.Sleep(50);
+                        Then(() => Task.Delay(50));
                         match.players.Add(this);
                         number = match.players.Count;
                         Send("MyNumber," + number);
