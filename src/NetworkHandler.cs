@@ -2,6 +2,7 @@ using UnityEngine;
 using WebSocketSharp;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 
 public class NetworkHandler : MonoBehaviour {
@@ -112,7 +113,7 @@ public class NetworkHandler : MonoBehaviour {
 
 	void OnMessage (object sender, MessageEventArgs e) {
 		string dataStr = e.Data.ToString();
-		messages.Add(dataStr);
+		lock (this) messages.Add(dataStr);
 	}
 
 	void OnConnect (object sender, EventArgs e) {
@@ -171,8 +172,11 @@ public class NetworkHandler : MonoBehaviour {
 			socket.Send("Ping");
 		}
 
-		string[] data = messages.ToArray();
-		messages = new List<string>();
+		string[] data;
+		lock (this) {
+			data = messages.ToArray();
+			messages = new List<string>();
+		}
 		
 		foreach (string dataStr in data) {
 			string type = string.Empty;
@@ -244,9 +248,9 @@ public class NetworkHandler : MonoBehaviour {
 				break;
 			case "TakeDamage":
 				if (localPlayerNum == split[0]) {
-					gc.takeDamage1(Convert.ToSingle(split[1]));
+					gc.takeDamage1(Convert.ToSingle(split[1], CultureInfo.InvariantCulture));
 				} else {
-					gc.takeDamage2(Convert.ToSingle(split[1]));
+					gc.takeDamage2(Convert.ToSingle(split[1], CultureInfo.InvariantCulture));
 				}
 				break;
 			case "AttackBlocked":
@@ -265,9 +269,9 @@ public class NetworkHandler : MonoBehaviour {
 				break;
 			case "Stamina":
 				if (localPlayerNum == split[0]) {
-					gc.p1Stats.stamina = Convert.ToSingle(split[1]);
+					gc.p1Stats.stamina = Convert.ToSingle(split[1], CultureInfo.InvariantCulture);
 				} else {
-					gc.p2Stats.stamina = Convert.ToSingle(split[1]);
+					gc.p2Stats.stamina = Convert.ToSingle(split[1], CultureInfo.InvariantCulture);
 				}
 				break;
 			case "Dead":

@@ -117,8 +117,12 @@ public class PlayerPerks : MonoBehaviour {
 						PlayerPrefs.SetInt("p1skill1", perk.perkNumber);
 					}
 					last1++;
-				} else //perk was already in list
+				} else { //perk was already in list; an unfinished pick is saved as two equal slots, which load as none
 					player1Perks.Remove(perk.perkNumber);
+					last1 = player1Perks.Count;
+					PlayerPrefs.SetInt("p1skill0", last1 > 0 ? player1Perks[0] : perk.perkNumber);
+					PlayerPrefs.SetInt("p1skill1", PlayerPrefs.GetInt("p1skill0"));
+				}
 			} else {
 				if (player2Perks.Count < 2 && !player2Perks.Contains(perk.perkNumber)) { //wants to set first or second perk
 					player2Perks.Add(perk.perkNumber);
@@ -136,8 +140,12 @@ public class PlayerPerks : MonoBehaviour {
 						PlayerPrefs.SetInt("p2skill1", perk.perkNumber);
 					}
 					last2++;
-				} else //perk was already in list
+				} else { //perk was already in list; an unfinished pick is saved as two equal slots, which load as none
 					player2Perks.Remove(perk.perkNumber);
+					last2 = player2Perks.Count;
+					PlayerPrefs.SetInt("p2skill0", last2 > 0 ? player2Perks[0] : perk.perkNumber);
+					PlayerPrefs.SetInt("p2skill1", PlayerPrefs.GetInt("p2skill0"));
+				}
 			}
 		}
 	}

@@ -152,6 +152,12 @@ public class LocalMatchTests : GameTest
         Assert.Equal(0, Server.score1);
         Do("wait 3");
         Assert.Equal(new[] { false, false }, Trophies(1));
+
+        Do("wait 3", "press n", "wait 0.3");
+        Server.p1Stats.health = 5;
+        Do("press n");
+        Assert.Equal("flawless", Text(2));
+        Assert.Equal("", Combo(2));
     }
 
     [Fact]
@@ -220,6 +226,16 @@ public class LocalMatchTests : GameTest
         }
         Assert.Equal("critical", Text(2));
         Assert.InRange(Health(1), 100 - 36, 100 - 35);
+
+        Perks.player1Perks.Add(2);
+        Perks.player2Perks.Clear();
+        for (int i = 0; i < 60 && Text(1) != "critical"; i++)
+        {
+            Server.p2Stats.health = 100;
+            Do("press y", "wait 0.3");
+        }
+        Assert.Equal("critical", Text(1));
+        Assert.InRange(Health(2), 100 - 36, 100 - 35);
     }
 
     [Fact]

@@ -59,6 +59,8 @@ public class MenuTests : GameTest
         Assert.Equal(0.5f, PlayerPrefs.GetFloat("audioVolume"), 2);
         Do("drag MusicSlider 0.8");
         Assert.Equal(0.8f, PlayerPrefs.GetFloat("musicVolume"), 2);
+        Do("drag MusicSlider -0.5");
+        Assert.Equal(0f, PlayerPrefs.GetFloat("musicVolume"));
     }
 
     [Fact]

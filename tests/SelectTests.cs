@@ -18,6 +18,7 @@ public class SelectTests : GameTest
         Assert.Equal(4, PlayerPrefs.GetInt("p1skill1"));
         Do("click P1Critical");
         Assert.Equal(new[] { 4 }, Perks.player1Perks);
+        Do("click P1Damage");
         Do("click P2Regeneration", "click P2Damage");
         Assert.Equal(new[] { 3, 0 }, Perks.player2Perks);
         Assert.Equal(Color.white, Find<UnityEngine.UI.Image>("P2Damage").color);
@@ -25,7 +26,7 @@ public class SelectTests : GameTest
         NetworkHandler.instance.playOffline = true;
         Do("click Fight");
         Assert.Equal("main", Application.loadedLevelName);
-        Assert.Equal(new[] { 2, 4 }, Perks.player1Perks);
+        Assert.Equal(new[] { 4, 0 }, Perks.player1Perks);
         Assert.Equal(new[] { 3, 0 }, Perks.player2Perks);
     }
 

@@ -276,7 +276,7 @@ public class GameServer : MonoBehaviour {
 			bell.setCombo(0, 0);
 			score2++;
 			attCombo1 = 0;
-			attCombo1 = 0;
+			attCombo2 = 0;
 			bell.setCombo (attCombo1, attCombo2);
 			gameOverTimer = 3.0f;
 			GameObject.FindGameObjectWithTag("UIServer").GetComponent<UIServer>().showTrophies();
@@ -295,6 +295,7 @@ public class GameServer : MonoBehaviour {
 		attCombo1++;
 		if (amount == 12) {
 			if (perks.critPerk (1)) {
+				amount = 24.0f;
 				p2Stats.health -= amount;
 				bell.playCritical (1, "critical");
 			} else {

@@ -47,6 +47,10 @@ public class UISlider : MonoBehaviour
             {
                 transform.position = new Vector3(mousePos.x, startPosition.y, startPosition.z);
             }
+            else
+            {
+                transform.position = startPosition;
+            }
 
         }
 
