@@ -58,8 +58,9 @@ public static class Host
 
     static void Keys(IEnumerable<string> names, bool down)
     {
-        foreach (string k in names)
-            Input.Set(Key(k), down);
+        // All names are read before any key goes down, so a misspelt one leaves none held.
+        foreach (KeyCode k in names.Select(Key).ToList())
+            Input.Set(k, down);
     }
 
     static GameObject Find(string name, int n)

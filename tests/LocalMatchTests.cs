@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -76,6 +77,8 @@ public class LocalMatchTests : GameTest
     {
         LocalRound();
         NoSkills();
+        Assert.Throws<ArgumentException>(() => Host.Execute("hold l nokey 1"));
+        Assert.False(Input.GetKey(KeyCode.L));
         Do("hold l 5.3");
         Assert.True(Server.exhaustDelay2 > 0);
         Assert.Equal("False", Server.player2.GetComponent<Animator>().parameters["blocking"].ToString());
