@@ -112,8 +112,7 @@ public class NetworkHandler : MonoBehaviour {
 	}
 
 	void OnMessage (object sender, MessageEventArgs e) {
-		string dataStr = e.Data.ToString();
-		lock (this) messages.Add(dataStr);
+		lock (this) messages.Add(e.Data);
 	}
 
 	void OnConnect (object sender, EventArgs e) {
@@ -186,8 +185,8 @@ public class NetworkHandler : MonoBehaviour {
 			if (index < 0) {
 				type = dataStr;
 			} else {
-				type = dataStr.Substring(0, dataStr.IndexOf(","));
-				actualData = dataStr.Substring(dataStr.IndexOf(",")+1);
+				type = dataStr.Substring(0, index);
+				actualData = dataStr.Substring(index+1);
 			}
 			
 			string[] split = actualData.Split(',');
@@ -314,13 +313,13 @@ public class NetworkHandler : MonoBehaviour {
 	}
 
 	public static bool GetButton(string button) {
-		return button.Contains(instance.localPlayerNum.ToString()) && Input.GetButton(button);
+		return button.Contains(instance.localPlayerNum) && Input.GetButton(button);
 	}
 	public static bool GetButtonDown(string button) {
-		return button.Contains(instance.localPlayerNum.ToString()) && Input.GetButtonDown(button);
+		return button.Contains(instance.localPlayerNum) && Input.GetButtonDown(button);
 	}
 	public static bool GetButtonUp(string button) {
-		return button.Contains(instance.localPlayerNum.ToString()) && Input.GetButtonUp(button);
+		return button.Contains(instance.localPlayerNum) && Input.GetButtonUp(button);
 	}
 
 }

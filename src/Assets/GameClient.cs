@@ -59,19 +59,19 @@ public class GameClient : MonoBehaviour {
 
 	public void attackPressed(int player) {
 		if (player == 1) {
-			NetworkHandler.SendData ("Punch", new object[0]);
+			NetworkHandler.SendData ("Punch");
 		}
 	}
 
 	private void stopBlock(int player) {
 		if (player == 1) {
-			NetworkHandler.SendData ("BlockUp", new object[0]);
+			NetworkHandler.SendData ("BlockUp");
 		}
 	}
 
 	public void blockDown(int player) {
 		if (player == 1) {
-			NetworkHandler.SendData ("BlockDown", new object[0]);
+			NetworkHandler.SendData ("BlockDown");
 		}
 	}
 

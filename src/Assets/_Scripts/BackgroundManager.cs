@@ -61,7 +61,7 @@ public class BackgroundManager : MonoBehaviour {
             for (int j = y-4; j < y+5; j++)
             {
                 float dist = Vector2.Distance(new Vector2(i, j), new Vector2(x, y));
-                squares[i, j].pulse(dist/20, 2-1*dist/5);
+                squares[i, j].pulse(dist/20, 2-dist/5);
             }
         }
     }

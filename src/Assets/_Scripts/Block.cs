@@ -49,8 +49,7 @@ public class Block : MonoBehaviour
         else
         {
             transform.localScale = Vector3.Lerp(transform.localScale, pulseTarget, Time.deltaTime * pulseSpeed);
-            Vector3 b = transform.localScale;
-            if (Mathf.Abs(b.x - pulseTarget.x) < 0.02f && transform.localScale != Vector3.one)
+            if (Mathf.Abs(transform.localScale.x - pulseTarget.x) < 0.02f && transform.localScale != Vector3.one)
             {
                 transform.localScale = pulseTarget;
                 if (transform.localScale == Vector3.one)

@@ -46,7 +46,7 @@ public class UIButton : MonoBehaviour
         {
             hover = coll.OverlapPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
         }
-        if (Input.GetMouseButtonDown(0) && hover != false)
+        if (Input.GetMouseButtonDown(0) && hover)
         {
             if (current == clicked)
             {
