@@ -13,7 +13,7 @@ public class PlayerPerks : MonoBehaviour {
 	public PerkControl[] switches;
 	public AudioClip changeSkillset, changeSkill;
 
-	private AudioHandler a;
+	private AudioHandler audioHandler;
 
 	void Start() {
 		player1Perks = new List<int>(2);
@@ -22,7 +22,7 @@ public class PlayerPerks : MonoBehaviour {
 		skillMode = PlayerPrefs.GetInt("skillMode");
 		skillMode--;
 
-		a = GameObject.FindGameObjectWithTag("AudioHandler").GetComponent<AudioHandler>();
+		audioHandler = GameObject.FindGameObjectWithTag("AudioHandler").GetComponent<AudioHandler>();
 		increaseSkillMode();
 		if (skillMode == 1)
 			loadSkills ();
@@ -35,7 +35,7 @@ public class PlayerPerks : MonoBehaviour {
 
 	public void increaseSkillMode() {
 		skillMode++;
-		a.playClip(changeSkillset);
+		audioHandler.playClip(changeSkillset);
 		if (skillMode > 2)
 			skillMode = 0;
 
@@ -99,7 +99,7 @@ public class PlayerPerks : MonoBehaviour {
 	
 	public void setPerk(PerkSwitch perk) {
 		if (skillMode == 1) {
-			a.playClip(changeSkill);
+			audioHandler.playClip(changeSkill);
 			if (perk.playerNumber == 1) {
 				if (player1Perks.Count < 2 && !player1Perks.Contains(perk.perkNumber)) { //wants to set first or second perk
 					player1Perks.Add(perk.perkNumber);

@@ -8,10 +8,10 @@ public class ItemSpawn : MonoBehaviour {
 	void Start () {
 	    for(int i = 0; i < 4; i++)
         {
-            var go = accButtonPrefab.Spawn(transform, new Vector3(i - 5.5f + i * 0.1f, -2.3f, 0));
-            go.accessoryNumber = i;
-            go.transform.localScale *= 0.5f;
-            go.player = player;
+            var button = accButtonPrefab.Spawn(transform, new Vector3(i - 5.5f + i * 0.1f, -2.3f, 0));
+            button.accessoryNumber = i;
+            button.transform.localScale *= 0.5f;
+            button.player = player;
         }
 	}
 	
